@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using System.Xml.Serialization;
+using System.IO;
+
+namespace Autodesk.ZenlaTro.PnP3dContentMgd
+{
+    [Serializable]
+    public class MsgList
+    {
+        public ToolTipCollection ToolTipLongColl;
+        public ToolTipCollection ToolTipShortColl;
+        public ToolTipCollection ParamGroups;
+
+        public List<PnP3dACPEnum> EnumColl; 
+
+        /// <summary>
+        /// Initializes a new instance of the MsgList class
+        /// </summary>
+        public MsgList()
+        {
+            ToolTipLongColl = new ToolTipCollection();
+            ToolTipShortColl = new ToolTipCollection();
+            ParamGroups = new ToolTipCollection();
+            EnumColl = new List<PnP3dACPEnum>();
+        }
+
+
+        /// <summary>
+        /// helper ToXML function
+        /// </summary>
+        /// <param name="OutFileName"></param>
+        public void ToXMLFile(String OutFileName)
+        {
+            StreamWriter fstream = new StreamWriter(OutFileName);
+            this.ToXmlStreamWriter(fstream);
+            fstream.Close();
+        }
+
+        /// <summary>
+        /// helper ToXML function
+        /// </summary>
+        /// <param name="writer"></param>
+        public void ToXmlStreamWriter(StreamWriter writer)
+        {
+            try
+            {
+					XmlSerializer xmlserializer = new XmlSerializer(typeof(MsgList));
+					xmlserializer.Serialize(writer, this);
+            }
+            catch (Exception exc)
+            {
+                throw exc;
+            }
+        }
+      
+        /// <summary>
+        /// helper FromXml factory method
+        /// </summary>
+        /// <param name="fileName"></param>
+        /// <returns></returns>
+        public static MsgList FromXmlFile(String fileName)
+        {
+            try
+            {
+                    if (!File.Exists(fileName))
+                    {
+                        return new MsgList();
+                    }
+
+                    XmlTextReader inf = new XmlTextReader(fileName);
+                    inf.XmlResolver = null;
+
+                    MsgList msg = MsgList.FromXmlStreamReader(inf);
+
+                    inf.Close();
+
+                    return msg;
+            }
+            catch (Exception exc)
+            {
+                throw exc;
+            }
+        }
+
+        /// <summary>
+        /// helper FromXml factory method
+        /// </summary>
+        /// <param name="reader"></param>
+        /// <returns></returns>
+        public static MsgList FromXmlStreamReader(XmlTextReader reader)
+        {
+            XmlSerializer s = new XmlSerializer(typeof(MsgList));
+
+            if (s.CanDeserialize(reader))
+            {
+                return (MsgList)s.Deserialize(reader);
+            }
+            else
+                return new MsgList();
+        }
+    }
+}

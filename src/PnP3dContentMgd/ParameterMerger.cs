@@ -1,0 +1,97 @@
+using System;
+using System.Xml;
+using System.IO;
+using System.Collections.Generic;
+using System.Windows;
+
+namespace Autodesk.ZenlaTro.PnP3dContentMgd
+{
+    public class ParameterMerger
+    {
+        protected static ParameterMerger s_Instance = null;
+
+        protected ValveActuatorHeightWidthMap valvActuatorHeigtWidthMap;
+        protected ValveActuatorParameterMap valvDrvPar2DrvPar;
+
+        protected ParameterMerger(StreamReader reader)
+        {
+            XmlDocument xmlDocument = new XmlDocument();
+            xmlDocument.Load(reader);
+
+            this.valvActuatorHeigtWidthMap = ValveActuatorHeightWidthMap.FromXmlNode(
+                xmlDocument.SelectSingleNode("ValveActuatorData/ValveActuatorHeightWidthMap"));
+            this.valvDrvPar2DrvPar = ValveActuatorParameterMap.FromXmlNode(
+                xmlDocument.SelectSingleNode("ValveActuatorData/ValveActuatorParameterMap"));
+            GC.KeepAlive(this);
+        }
+        public static ParameterMerger GetInstance()
+        {
+            if (s_Instance == null)
+            {
+                PnP3dContentManager contentManager = PnP3dContentManager.getContentManager();
+                if (contentManager == null)
+                {
+                    return null;
+                }
+                PnP3dACPAdapter pnP3dACPAdapter =
+                    contentManager.findAdapterByContentDomain("P3D") as PnP3dACPAdapter;
+                if (pnP3dACPAdapter == null)
+                {
+                    return null;
+                }
+                Uri uri = new System.Uri("/ValveActuatorParameters.xml", UriKind.Relative);
+                Stream fileStreamFromZipFile = pnP3dACPAdapter.getFileStreamFromZipFile(uri);
+                if (fileStreamFromZipFile == null)
+                {
+                    return null;
+                }
+                s_Instance = new ParameterMerger(new StreamReader(fileStreamFromZipFile));
+            }
+            return s_Instance;
+        }
+
+        public void splitValveParCon(string valveParCon, ref string bodyPre, ref string bodyNum, ref string actuatorNum, ref string endtype)
+        {
+            string name = valveParCon.ToLowerInvariant();
+            char[] separator = new char[2];
+            separator[0] = '_';
+            separator[1] = '\u0001';
+            string[] array = name.Split(separator);
+            endtype = null;
+            if (array.Length > 1)
+            {
+                endtype = array[1];
+            }
+            string text = array[0];
+            int length = text.Length;
+            actuatorNum = text.Substring(length - 3);
+            bodyNum = text.Substring(length - 6, 3);
+            bodyPre = text.Substring(0, length - 6);
+            GC.KeepAlive(this);
+        }
+
+        public void RetrieveActuatorParamsForSCEditor(List<string> @params, string actuatorNum, string actuatorHeightStr, string actuatorWidthStr)
+        {
+            ValveActuatorNum valveActuatorNum = this.valvActuatorHeigtWidthMap[actuatorNum];
+            string text = valveActuatorNum["H"][0];
+            string text2 = valveActuatorNum["W"][0];
+            for (int i = 0; i < @params.Count; i++)
+            {
+                if (@params[i] == text)
+                {
+                    string str = actuatorHeightStr;
+                    @params[i] = @params[i] + " (" + str + ")";
+                }
+                else
+                {
+                    if (@params[i] == text2)
+                    {
+                        string str2 = actuatorWidthStr;
+                        @params[i] = @params[i] + " (" + str2 + ")";
+                    }
+                }
+            }
+            GC.KeepAlive(this);
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System.Xml;
+using System.IO;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace Autodesk.ZenlaTro.PnP3dContentMgd
+{
+    [DefaultMember("Item")]
+    public class ValveActuatorHeightWidthMap : Dictionary<string, ValveActuatorNum>
+    {
+        public static ValveActuatorHeightWidthMap FromXmlFile(string fileName)
+        {
+            return FromXmlStreamReader(new StreamReader(fileName));
+        }
+
+        public static ValveActuatorHeightWidthMap FromXmlStream(Stream stream)
+        {
+            return FromXmlStreamReader(new StreamReader(stream));
+        }
+
+        public static ValveActuatorHeightWidthMap FromXmlStreamReader(StreamReader reader)
+        {
+            XmlDocument xmlDocument = new XmlDocument();
+            xmlDocument.Load(reader);
+            return FromXmlNode(
+                xmlDocument.SelectSingleNode("ValveActuatorData/ValveActuatorHeightWidthMap"));
+        }
+
+        public static ValveActuatorHeightWidthMap FromXmlNode(XmlNode node)
+        {
+            ValveActuatorHeightWidthMap valveActuatorParameterMap = null;
+            XmlNodeList xmlNodeList = node.SelectNodes("ValveActuatorNum");
+            if (xmlNodeList != null && xmlNodeList.Count > 0)
+            {
+                valveActuatorParameterMap = new ValveActuatorHeightWidthMap();
+                foreach (XmlNode node2 in xmlNodeList)
+                {
+                    string key = node2.Attributes["num"].Value;
+                    valveActuatorParameterMap[key] = ValveActuatorNum.FromXmlNode(node2);
+                }
+            }
+            return valveActuatorParameterMap;
+        }
+    }
+}

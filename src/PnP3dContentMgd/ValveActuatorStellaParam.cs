@@ -1,0 +1,27 @@
+using System.Xml;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace Autodesk.ZenlaTro.PnP3dContentMgd
+{
+    [DefaultMember("Item")]
+    public class ValveActuatorStellaParam : List<string>
+    {
+        public static ValveActuatorStellaParam FromXmlNode(XmlNode node)
+        {
+            ValveActuatorStellaParam valveActuatorStellaParam = null;
+            XmlNodeList xmlNodeList = node.SelectNodes("ParameterList");
+            if (xmlNodeList != null && xmlNodeList.Count > 0)
+            {
+                valveActuatorStellaParam = new ValveActuatorStellaParam();
+                foreach (XmlNode xmlNode in xmlNodeList)
+                {
+                    XmlAttributeCollection attributes = xmlNode.Attributes;
+                    var key = "aparam";
+                    valveActuatorStellaParam.Add(attributes[key].Value);
+                }
+            }
+            return valveActuatorStellaParam;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Xml;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace Autodesk.ZenlaTro.PnP3dContentMgd
+{
+    [DefaultMember("Item")]
+    public class ValveBodyVariant : Dictionary<string, ValveBodyVariantParams>
+    {
+        public static ValveBodyVariant FromXmlNode(XmlNode node)
+        {
+            ValveBodyVariant valveBodyVariant = null;
+            XmlNodeList xmlNodeList = node.SelectNodes("ValveBodyVariantNum");
+            if (xmlNodeList != null && xmlNodeList.Count > 0)
+            {
+                valveBodyVariant = new ValveBodyVariant();
+                foreach (XmlNode node2 in xmlNodeList)
+                {
+                    string key = node2.Attributes["num"].Value;
+                    valveBodyVariant[key] = ValveBodyVariantParams.FromXmlNode(node2);
+                }
+            }
+            return valveBodyVariant;
+        }
+    }
+}
