@@ -15,6 +15,21 @@ using Autodesk.ZenlaTro.ContentUpgrade;
 namespace Autodesk.ZenlaTro.PnP3dContentMgd
 {
   //
+  // Configuration common to all content packages
+  //
+  [Serializable]
+  public class PnP3dContentPack
+  {
+    public string Path;
+    public string Domain;
+
+    public PnP3dContentPack()
+    {
+      this.Path = string.Empty;
+      this.Domain = string.Empty;
+    }
+  }
+  //
   // Configuration for conent package COMMON
   //
   [Serializable]
@@ -137,6 +152,22 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
 
 		public static void clear() {
 			s_cache = (new Dictionary<string, StringCollection>());
+		}
+
+		// Immediate sub-folders of the folder, listed once and kept in the cache
+		public static StringCollection GetSubFolders (string folder)
+		{
+			init();
+			StringCollection subFolders;
+			if(!s_cache.TryGetValue(folder, out subFolders)) {
+				subFolders = new StringCollection();
+				if(!Directory.Exists(folder)) {
+					return subFolders;
+				}
+				subFolders.AddRange(Directory.GetDirectories(folder));
+				s_cache[folder] = subFolders;
+			}
+			return subFolders;
 		}
 
 

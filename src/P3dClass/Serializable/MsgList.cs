@@ -28,6 +28,36 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
 
 
         /// <summary>
+        /// Get the long tool tip by its id
+        /// </summary>
+        /// <param name="id"></param>
+        /// <returns></returns>
+        public string getToolTipLongById(string id)
+        {
+            return getToolTipById(ToolTipLongColl, id);
+        }
+
+        /// <summary>
+        /// Get the short tool tip by its id
+        /// </summary>
+        /// <param name="id"></param>
+        /// <returns></returns>
+        public string getToolTipShortById(string id)
+        {
+            return getToolTipById(ToolTipShortColl, id);
+        }
+
+        private static string getToolTipById(ToolTipCollection coll, string id)
+        {
+            string tip;
+            if (string.IsNullOrEmpty(id) || !coll.TryGetValue(id, out tip))
+            {
+                return string.Empty;
+            }
+            return tip;
+        }
+
+        /// <summary>
         /// helper ToXML function
         /// </summary>
         /// <param name="OutFileName"></param>

@@ -428,6 +428,27 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             return dicRet;
         }
         /// <summary>
+        /// Write the name/value pairs into the Part's geometry definition,
+        /// the inverse of getPartGeometryData
+        /// </summary>
+        /// <param name="part"></param>
+        /// <param name="params"></param>
+        /// <returns></returns>
+        public override bool setPartGeometryData(Part part, Dictionary<string, string> @params)
+        {
+            if (null == part || null == part.Geometry || null == @params)
+            {
+                return false;
+            }
+            List<String> nameValuePairs = new List<String>();
+            foreach (KeyValuePair<string, string> pair in @params)
+            {
+                nameValuePairs.Add(pair.Key + "=" + pair.Value);
+            }
+            part.Geometry.Definition = String.Join(",", nameValuePairs.ToArray());
+            return true;
+        }
+        /// <summary>
         /// Get the input stream from the zip file that holds all scripts metadata
         /// </summary>
         /// <param name="partUri"></param>
@@ -681,6 +702,60 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
         }
 
         #region Private methods
+
+        // Standard pipe sizes: inch size, DN and outside diameter in mm (ASME B36.10)
+        private static readonly double[,] s_standardPipeSizes = new double[,]
+        {
+            { 0.5, 15, 21.3 }, { 0.75, 20, 26.7 }, { 1, 25, 33.4 }, { 1.25, 32, 42.2 }, { 1.5, 40, 48.3 },
+            { 2, 50, 60.3 }, { 2.5, 65, 73.0 }, { 3, 80, 88.9 }, { 3.5, 90, 101.6 }, { 4, 100, 114.3 },
+            { 5, 125, 141.3 }, { 6, 150, 168.3 }, { 8, 200, 219.1 }, { 10, 250, 273.0 }, { 12, 300, 323.8 }
+        };
+
+        /*
+         * The outside diameter, in the project unit, of the standard pipe of the nominal size;
+         * 0 for a size not in the table
+         */
+        private double FindMatchingPipeOD(NominalDiameter targetND, Units projLengthUnit)
+        {
+            int sizeColumn = (targetND.Units == NominalDiameter.Metric) ? 1 : 0;
+            for (int i = 0; i < s_standardPipeSizes.GetLength(0); ++i)
+            {
+                if (s_standardPipeSizes[i, sizeColumn] == targetND.Value)
+                {
+                    return s_standardPipeSizes[i, 2] * NominalDiameter.GetScale(Units.OutputMetric, projLengthUnit);
+                }
+            }
+            return 0;
+        }
+
+        /*
+         * The script's default values describe its part at the size squared size; length
+         * parameters are converted to the project unit and scaled to the target OD
+         */
+        private bool GetScriptDefaultParameters(PnP3dACPScript script, Units projLengthUnit, double targetOD, StringCollection names, StringCollection values)
+        {
+            if (null == names || null == values)
+            {
+                return false;
+            }
+            double sizeSquaredPipeOD = script.Name.StartsWith("CPI") ? 21.3 : 114.3;
+            Units scriptLengthUnit = (script.LengthUnit == NominalDiameter.Imperial) ? Units.OutputImperial : Units.OutputMetric;
+            double lengthScale = NominalDiameter.GetScale(scriptLengthUnit, projLengthUnit) * targetOD /
+                                 (sizeSquaredPipeOD * NominalDiameter.GetScale(Units.OutputMetric, projLengthUnit));
+            System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;
+            foreach (PnP3dACPParam param in script.Params)
+            {
+                string value = param.DefaultValue;
+                double length;
+                if (param.Ask4Dist && double.TryParse(value, System.Globalization.NumberStyles.Float, invariant, out length))
+                {
+                    value = (length * lengthScale).ToString(invariant);
+                }
+                names.Add(param.ParamName);
+                values.Add(value);
+            }
+            return true;
+        }
 
         /*
          * This is the default variant name extract mechanism, if a variant 
