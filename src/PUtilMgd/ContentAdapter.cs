@@ -121,13 +121,13 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
       switch (imgType)
       {
         case imageType.eImage_32:
-          relPath = "32\\";
+          relPath = "32" + Path.DirectorySeparatorChar;
           break;
         case imageType.eImage_64:
-          relPath = "64\\";
+          relPath = "64" + Path.DirectorySeparatorChar;
           break;
         case imageType.eImage_200:
-          relPath = "200\\";
+          relPath = "200" + Path.DirectorySeparatorChar;
           break;
       }
 

@@ -20,7 +20,12 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
 
         public void ReadXml(XmlReader reader)
         {
+            bool isEmptyElement = reader.IsEmptyElement;
             reader.Read();
+            if (isEmptyElement)
+            {
+                return;
+            }
             //if start element is "Data"
             if (reader.IsStartElement("Data"))
             {

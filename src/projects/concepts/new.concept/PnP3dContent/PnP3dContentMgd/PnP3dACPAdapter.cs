@@ -107,7 +107,7 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
                     // bugfix 80663, on 05112020
                     String strImage;
                     String strImageFilterName;
-                    strImageFilterName = imgRelPath.Replace("/", "\\");
+                    strImageFilterName = imgRelPath.Replace("/", System.IO.Path.DirectorySeparatorChar.ToString());
                     strImage = "." + strImageFilterName;
                     imgPath = System.IO.Path.Combine(fullPath, strImage);
                     if (File.Exists(imgPath))
@@ -461,11 +461,11 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
                 string contentPath, fileName = System.IO.Path.GetFullPath(m_metadataPath);
                 string relativePath = partUri.ToString();
                 // search in unzipped content metadata file path identified by install
-                string strSlash = "\\";
+                string strSlash = System.IO.Path.DirectorySeparatorChar.ToString();
                 string strTemp = "/";
                 relativePath = relativePath.Replace(strTemp, strSlash);
                 contentPath = fileName;
-                fileName = System.IO.Path.Combine(contentPath, relativePath);
+                fileName = System.IO.Path.Combine(contentPath, "." + relativePath);
                 if (File.Exists(fileName))
                 {
                     fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
