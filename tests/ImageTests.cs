@@ -91,5 +91,13 @@ namespace PnP3dContentMgd.Tests
                 Assert.Equal(size == "200", File.Exists(Path.Combine(TestContent.Root, "Dest", size, "Base_gencopy_" + size + ".png")));
             }
         }
+        [Fact]
+        public void ValveImage_FromTheValveImageFolderThenTheContentScriptsFolder()
+        {
+            Assert.Equal(Path.Combine(TestContent.Common, "ValveImages", "Valve_GATE_HANDWHEEL_200.png"), PnP3dACPAdapter.getValveImage("GATE", "HANDWHEEL"));
+            Assert.Equal(Path.Combine(TestContent.Scripts, "ValveImages", "Valve_BALL_LEVER_200.png"), PnP3dACPAdapter.getValveImage("BALL", "LEVER"));
+            Assert.Equal(string.Empty, PnP3dACPAdapter.getValveImage("GATE", "LEVER"));
+            Assert.Equal(string.Empty, PnP3dACPAdapter.getValveImage("GATE", null));
+        }
     }
 }

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using Autodesk.ZenlaTro.PartsRepository;
 using Autodesk.ZenlaTro.PnP3dContentMgd;
 using Xunit;
@@ -65,6 +68,103 @@ namespace PnP3dContentMgd.Tests
             Assert.Equal(string.Empty, read.getToolTipShortById("A"));
             Assert.Equal(string.Empty, read.getToolTipLongById(null));
             Assert.Empty(read.ParamGroups);
+        }
+        [Fact]
+        public void ScriptGroups_AreMergedWithTheCustomOnesAndSelectedByEndType()
+        {
+            PnP3dACPAdapter acp = TestContent.Acp;
+
+            Assert.Equal(new[] { "Valves", "Fittings", "Custom" }, acp.getGroupNames());
+            Assert.Equal(new[] { "CPV", "SCR" }, acp.getScripts("Valves"));
+            Assert.Equal(new[] { "CPV" }, acp.getScripts("Valves", "FL"));
+            Assert.Equal(new[] { "CPV", "SCR" }, acp.getScripts("Valves", null));
+            Assert.Equal(new[] { "MYS" }, acp.getScripts("Custom", "FL"));
+            Assert.Null(acp.getScripts(""));
+            Assert.Equal(3, PnP3dACPAdapter.ScriptGroupDataSet.Tables[0].Rows.Count);
+        }
+
+        [Fact]
+        public void PartGeometryData_IsWrittenAndReadBack()
+        {
+            Part part = new Part { Geometry = new PartGeometry { Name = "CPV" } };
+            var data = new Dictionary<string, string> { { "D", "114.3" }, { "L", "200" } };
+
+            Assert.True(TestContent.Acp.setPartGeometryData(part, data));
+            Assert.Equal("D=114.3,L=200", part.Geometry.Definition);
+            Assert.Equal(data, TestContent.Acp.getPartGeometryData(part));
+            Assert.False(TestContent.Acp.setPartGeometryData(new Part(), data));
+            Assert.Empty(TestContent.Acp.getPartGeometryData(new Part()));
+            Assert.False(TestContent.Generic.setPartGeometryData(part, data));
+            Assert.Empty(TestContent.Generic.getPartGeometryData(part));
+        }
+
+        // The length parameter's default at the nominal size, after checking the size's OD and the other parameter
+        private static double DefaultLength(string script, Units units, NominalDiameter nd, double expectedOD)
+        {
+            StringCollection names = new StringCollection();
+            StringCollection values = new StringCollection();
+            double od = 0;
+
+            Assert.True(TestContent.Acp.GetScriptDefaultParameters(script, units, nd, ref od, names, values));
+            Assert.Equal(expectedOD, od, 6);
+            Assert.Equal(new[] { "L", "Type" }, names.Cast<string>());
+            Assert.Equal("2.5", values[1]);      // not a length: kept as written
+            return double.Parse(values[0], System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        [Fact]
+        public void ScriptDefaultParameters_ScaleLengthsToTheNominalSizeAndProjectUnit()
+        {
+            NominalDiameter dn50 = new NominalDiameter(NominalDiameter.Metric, 50);
+            double od = 0;
+
+            Assert.Equal(200, DefaultLength("CPV", Units.OutputMetric, new NominalDiameter(NominalDiameter.Metric, 100), 114.3), 6);
+            Assert.Equal(200 * 60.3 / 114.3, DefaultLength("CPV", Units.OutputMetric, dn50, 60.3), 6);
+            // a size not in the table: the size squared OD
+            Assert.Equal(200, DefaultLength("CPV", Units.OutputMetric, new NominalDiameter(NominalDiameter.Metric, 7), 114.3), 6);
+            // a project in inches, the size given in inches
+            Assert.Equal(200 / 25.4, DefaultLength("CPV", Units.OutputImperial, new NominalDiameter(NominalDiameter.Imperial, 4), 4.5), 6);
+            // a CPI script written in inches: size squared at 1/2" (21.3 mm)
+            Assert.Equal(200 * 25.4 * 60.3 / 21.3, DefaultLength("CPI_VALVE", Units.OutputMetric, dn50, 60.3), 6);
+            Assert.False(TestContent.Acp.GetScriptDefaultParameters("UNKNOWN", Units.OutputMetric, dn50, ref od, new StringCollection(), new StringCollection()));
+        }
+
+        [Fact]
+        public void ScriptCollection_IsEditedSavedAndRead()
+        {
+            string xml = TestContent.Write(TestContent.Root, "scripts-" + System.Guid.NewGuid().ToString("N") + ".xml", TestContent.ScriptXml("A", "mm"));
+            PnP3dACPScriptColl fromFile = new PnP3dACPScriptColl(xml);
+            PnP3dACPScriptColl fromStream;
+            using (FileStream stream = File.OpenRead(xml))
+            {
+                fromStream = new PnP3dACPScriptColl(stream);
+            }
+            PnP3dACPScript b = new PnP3dACPScript { Name = "B" };
+
+            Assert.Equal("A", fromStream[0].Name);
+            fromFile.Add(b);
+            fromFile.Add(new PnP3dACPScript { Name = "B" });
+            Assert.Equal(2, fromFile.Count);
+            Assert.True(fromFile.Contains(new PnP3dACPScript { Name = "B" }));
+            Assert.Null(fromFile[2]);
+
+            fromFile.ToXMLFile(xml + ".out");
+            PnP3dACPScriptColl read = new PnP3dACPScriptColl(xml + ".out");
+            Assert.Equal(new[] { "A", "B" }, new[] { read[0].Name, read[1].Name });
+            Assert.Equal("200", read[0].Params[0].DefaultValue);
+
+            fromFile.ToBinaryFile(xml + ".bin");
+            using (FileStream stream = File.OpenRead(xml + ".bin"))
+            {
+                Assert.Equal("B", ((List<PnP3dACPScript>)new BinaryFormatter().Deserialize(stream))[1].Name);
+            }
+
+            Assert.True(fromFile.Remove(b));
+            Assert.False(fromFile.Remove(b));
+            Assert.Equal(1, fromFile.Count);
+            fromFile.Clear();
+            Assert.Equal(0, fromFile.Count);
+            Assert.Equal(0, new PnP3dACPScriptColl(xml + ".missing").Count);
         }
     }
 }
