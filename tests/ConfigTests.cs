@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using Autodesk.ZenlaTro.PartsRepository;
 using Autodesk.ZenlaTro.PnP3dContentMgd;

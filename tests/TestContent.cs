@@ -84,7 +84,7 @@ namespace PnP3dContentMgd.Tests
   <ScriptGroup><ScriptName>CPV</ScriptName><Group>Valves</Group><FirstPortEndTypes>FL</FirstPortEndTypes></ScriptGroup>
   <ScriptGroup><ScriptName>SCR</ScriptName><Group>Valves, Fittings</Group><FirstPortEndTypes>BW</FirstPortEndTypes></ScriptGroup>
 </ScriptGroups>");
-            Write(Path.Combine(Metadata), "ValveActuatorParameters.xml", ValveActuatorXml);
+            Write(Metadata, "ValveActuatorParameters.xml", ValveActuatorXml);
 
             // Custom scripts: variants.map lines, script xml, tooltips merged over the native ones, groups
             Write(Custom, "variants.map", "MYS=MYS\n");
