@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using Autodesk.ZenlaTro.PartsRepository;
 using Autodesk.ZenlaTro.PnP3dContentMgd;
 using Microsoft.Win32;
@@ -32,6 +33,29 @@ namespace PnP3dContentMgd.Tests
             string saved = Path.Combine(TestContent.Root, "saved-config.xml");
             config.ToXml(saved);
             Assert.Contains("<NativeContentMetadataPath>" + TestContent.Metadata + "</NativeContentMetadataPath>", File.ReadAllText(saved));
+            Assert.Throws<DirectoryNotFoundException>(() => config.ToXml(Path.Combine(TestContent.Root, "no-folder", "config.xml")));
+        }
+
+        [Fact]
+        public void ContentConfig_WithoutTheOptionalCommonFoldersStillLoads()
+        {
+            string otherRoot = Path.Combine(TestContent.Root, "other-root");
+            TestContent.Write(otherRoot, "ContentConfig.xml", Regex.Replace(File.ReadAllText(PnP3dContentConfig.getConfigFilePath()),
+                "<(CustomPartsSepcsFolderPath|ValveImageFolder|P3dClassImageFolder|ADPFolder)>.*</\\1>", ""));
+            PnP3dContentAdapter.setContentRootPath(otherRoot);
+            try
+            {
+                PnP3dContentPackCommon common = PnP3dContentConfig.GetInstance(true).CPackCommon;
+
+                Assert.Equal(Path.Combine(otherRoot, "CPak Common", "metadata"), common.NativeContentMetadataPath);
+                Assert.Equal(string.Empty, common.ValveImageFolder);
+                Assert.Equal(string.Empty, common.ADPFolder);
+            }
+            finally
+            {
+                PnP3dContentAdapter.setContentRootPath(TestContent.Root);
+                PnP3dContentConfig.GetInstance(true);
+            }
         }
 
         [Fact]

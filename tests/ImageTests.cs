@@ -72,6 +72,7 @@ namespace PnP3dContentMgd.Tests
             Assert.Null(generic.getImage(flange, imageType.eDimImage));
             Assert.Equal(50, Width(generic.getPreviewImage(TestContent.CatalogPart("CatA", "Valve", "fam3", "2024"))));
             Assert.Equal(20, Width(generic.getPreviewImage(TestContent.CatalogPart("CatA", "Pipe", "nodwg", "2024"))));
+            Assert.Equal(20, Width(generic.getPreviewImage(TestContent.CatalogPart("CatA", "Pipe", "fam1", "2024"))));   // no Pipe_fam1 image
             Assert.Equal("CPV", generic.getTooltipShort("CPV"));
         }
 

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using Autodesk.ZenlaTro.PartsRepository;
 using Autodesk.ZenlaTro.PnP3dContentMgd;
@@ -81,6 +83,27 @@ namespace PnP3dContentMgd.Tests
             Assert.Equal(new[] { "MYS" }, acp.getScripts("Custom", "FL"));
             Assert.Null(acp.getScripts(""));
             Assert.Equal(3, PnP3dACPAdapter.ScriptGroupDataSet.Tables[0].Rows.Count);
+        }
+
+        [Fact]
+        public void ScriptGroups_AreEmptyWithoutAScriptGroupFile()
+        {
+            FieldInfo dataSet = typeof(PnP3dACPAdapter).GetField("s_scriptGroupDS", BindingFlags.NonPublic | BindingFlags.Static);
+            FieldInfo groupNames = typeof(PnP3dACPAdapter).GetField("s_groupNames", BindingFlags.NonPublic | BindingFlags.Static);
+            object savedDataSet = dataSet.GetValue(null), savedGroupNames = groupNames.GetValue(null);
+            dataSet.SetValue(null, new DataSet());      // as read when no ScriptGroup.xml is there
+            groupNames.SetValue(null, null);
+            try
+            {
+                Assert.Empty(TestContent.Acp.getGroupNames());
+                Assert.Empty(TestContent.Acp.getScripts("Valves"));
+                Assert.Empty(TestContent.Acp.getScripts("Valves", "FL"));
+            }
+            finally
+            {
+                dataSet.SetValue(null, savedDataSet);
+                groupNames.SetValue(null, savedGroupNames);
+            }
         }
 
         [Fact]
@@ -165,6 +188,7 @@ namespace PnP3dContentMgd.Tests
             fromFile.Clear();
             Assert.Equal(0, fromFile.Count);
             Assert.Equal(0, new PnP3dACPScriptColl(xml + ".missing").Count);
+            Assert.Equal(0, new PnP3dACPScriptColl(TestContent.Write(TestContent.Root, "not-scripts.xml", "<Other />")).Count);
         }
     }
 }

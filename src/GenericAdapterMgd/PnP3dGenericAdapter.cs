@@ -83,7 +83,7 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
         public override Bitmap getPreviewImage(Part part)
         {
             String strPath = getPreviewImagePath(part);
-            if (strPath != null)
+            if (strPath != null && File.Exists(strPath))
             {
                 return new Bitmap(strPath);
             }
@@ -113,13 +113,19 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
                 case imageType.eImage_32:
                     if (null != srcImg)
                     {
-                        srcImg = ResizeImage(srcImg, 32, 32);
+                        using (Bitmap orgImg = srcImg)
+                        {
+                            srcImg = ResizeImage(orgImg, 32, 32);
+                        }
                     }
                     break;
                 case imageType.eImage_64:
                     if (null != srcImg)
                     {
-                        srcImg = ResizeImage(srcImg, 64, 64);
+                        using (Bitmap orgImg = srcImg)
+                        {
+                            srcImg = ResizeImage(orgImg, 64, 64);
+                        }
                     }
                     break;
                 default:

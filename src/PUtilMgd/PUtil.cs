@@ -61,13 +61,17 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
       this.ScriptInXlsMapPath = string.Empty;
       this.EquipmentFolderPath = string.Empty;
 			this.NativeContentCustomScriptsPath = string.Empty;
+      this.CustomPartsSepcsFolderPath = string.Empty;
+			this.ValveImageFolder = string.Empty;
+			this.P3dClassImageFolder = string.Empty;
+			this.ADPFolder = string.Empty;
 		}
 
 		public System.Collections.Generic.List<string> GetEquipmentPackagesPaths() {
 			if (null == S_EquipmentCatalogPaths) {
+				string[] files = Directory.GetFiles (this.EquipmentFolderPath, "*.peqx");
 				S_EquipmentCatalogPaths = new System.Collections.Generic.List<string> ();
 
-				string[] files = Directory.GetFiles (this.EquipmentFolderPath, "*.peqx");
 				for (int i = 0; i < files.Length; i++) {
 					S_EquipmentCatalogPaths.Add (files [i]);
 				}
@@ -79,9 +83,9 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
 
 		public System.Collections.Generic.List<string> GetCustomPartSpecPaths () {
 			if (null == S_CustomPartsSpecsPaths) {
+				string[] files = Directory.GetFiles (this.CustomPartsSepcsFolderPath, "*.pspc");
 				S_CustomPartsSpecsPaths = new System.Collections.Generic.List<string> ();
 
-				string[] files = Directory.GetFiles (this.CustomPartsSepcsFolderPath, "*.pspc");
 				for (int i = 0; i < files.Length; i++) {
 					S_CustomPartsSpecsPaths.Add (files [i]);
 				}
@@ -382,7 +386,7 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
       }
       catch (Exception e)
       {
-        e.GetBaseException();
+        throw e;
       }
     }
 
@@ -513,6 +517,7 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
         GC.KeepAlive(this);
         return false;
       }
+      AecbPartBase60Key.Close();
       return true;
     }
 

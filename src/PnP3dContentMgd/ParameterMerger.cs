@@ -45,7 +45,10 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
                 {
                     return null;
                 }
-                s_Instance = new ParameterMerger(new StreamReader(fileStreamFromZipFile));
+                using (StreamReader reader = new StreamReader(fileStreamFromZipFile))
+                {
+                    s_Instance = new ParameterMerger(reader);
+                }
             }
             return s_Instance;
         }

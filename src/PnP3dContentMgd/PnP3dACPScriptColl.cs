@@ -10,7 +10,7 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
 {
     public class PnP3dACPScriptColl
     {
-        private List<PnP3dACPScript> m_Scripts;
+        private List<PnP3dACPScript> m_Scripts = new List<PnP3dACPScript>();
 
         public int Count
         {
@@ -149,10 +149,11 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
         {
             try
             {
-                XmlTextReader reader = new XmlTextReader(fileName);
-                reader.XmlResolver = null;
-                FromXmlStreamReader(reader);
-                reader.Close();
+                using (XmlTextReader reader = new XmlTextReader(fileName))
+                {
+                    reader.XmlResolver = null;
+                    FromXmlStreamReader(reader);
+                }
             }
             catch (Exception ex)
             {
@@ -165,10 +166,11 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
         {
             try
             {
-                XmlTextReader reader = new XmlTextReader(xmlStream);
-                reader.XmlResolver = null;
-                FromXmlStreamReader(reader);
-                reader.Close();
+                using (XmlTextReader reader = new XmlTextReader(xmlStream))
+                {
+                    reader.XmlResolver = null;
+                    FromXmlStreamReader(reader);
+                }
             }
             catch (Exception ex)
             {
@@ -189,7 +191,7 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
 
         public void ToBinaryFile(string fileName)
         {
-            FileStream fileStream = new FileStream(fileName, FileMode.OpenOrCreate);
+            FileStream fileStream = new FileStream(fileName, FileMode.Create);
             var binaryFormatter = new BinaryFormatter();
             try
             {

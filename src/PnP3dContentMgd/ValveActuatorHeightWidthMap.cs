@@ -10,7 +10,10 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
     {
         public static ValveActuatorHeightWidthMap FromXmlFile(string fileName)
         {
-            return FromXmlStreamReader(new StreamReader(fileName));
+            using (StreamReader reader = new StreamReader(fileName))
+            {
+                return FromXmlStreamReader(reader);
+            }
         }
 
         public static ValveActuatorHeightWidthMap FromXmlStream(Stream stream)

@@ -10,7 +10,10 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
 	{
 		public static ValveActuatorParameterMap FromXmlFile(string fileName)
 		{
-			return ValveActuatorParameterMap.FromXmlStreamReader(new StreamReader(fileName));
+			using (StreamReader reader = new StreamReader(fileName))
+			{
+				return ValveActuatorParameterMap.FromXmlStreamReader(reader);
+			}
 		}
 
 		public static ValveActuatorParameterMap FromXmlStream(Stream stream)

@@ -63,9 +63,10 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
         /// <param name="OutFileName"></param>
         public void ToXMLFile(String OutFileName)
         {
-            StreamWriter fstream = new StreamWriter(OutFileName);
-            this.ToXmlStreamWriter(fstream);
-            fstream.Close();
+            using (StreamWriter fstream = new StreamWriter(OutFileName))
+            {
+                this.ToXmlStreamWriter(fstream);
+            }
         }
 
         /// <summary>
@@ -99,14 +100,14 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
                         return new MsgList();
                     }
 
-                    XmlTextReader inf = new XmlTextReader(fileName);
-                    inf.XmlResolver = null;
+                    using (XmlTextReader inf = new XmlTextReader(fileName))
+                    {
+                        inf.XmlResolver = null;
 
-                    MsgList msg = MsgList.FromXmlStreamReader(inf);
+                        MsgList msg = MsgList.FromXmlStreamReader(inf);
 
-                    inf.Close();
-
-                    return msg;
+                        return msg;
+                    }
             }
             catch (Exception exc)
             {

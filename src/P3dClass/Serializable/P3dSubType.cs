@@ -53,7 +53,7 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             {
                 String str = ((P3dSubType)o).ToString();
                 string conString = this.ToString();
-                return ( str.CompareTo(conString));
+                return ( conString.CompareTo(str));
             }
             else
                 return -1;

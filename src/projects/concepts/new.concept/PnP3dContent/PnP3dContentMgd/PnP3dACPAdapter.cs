@@ -254,6 +254,17 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             {
                 throw ex;
             }
+            finally
+            {
+                if (null != stream)
+                {
+                    stream.Close();
+                }
+                if (null != sr)
+                {
+                    sr.Close();
+                }
+            }
         }
         /// <summary>
         /// Get the script meta data by script name
@@ -579,7 +590,7 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
                 return s_groupNames;
             }
             s_groupNames = new List<string>();
-            int rowsCount = s_scriptGroupDS.Tables[0].Rows.Count;
+            int rowsCount = (0 == s_scriptGroupDS.Tables.Count) ? 0 : s_scriptGroupDS.Tables[0].Rows.Count;
             for (int i = 0; i < rowsCount; ++i)
             {
                 string groupName = s_scriptGroupDS.Tables[0].Rows[i]["Group"].ToString().Trim();
@@ -633,7 +644,7 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             {
                 exp = "Group like '*" +  groupName.Trim().Replace("'", "''") + "*'";
             }
-            DataRow[] rows = s_scriptGroupDS.Tables[0].Select(exp);
+            DataRow[] rows = (0 == s_scriptGroupDS.Tables.Count) ? null : s_scriptGroupDS.Tables[0].Select(exp);
             if (null != rows)
             {
                 for (int i = 0; i < rows.Length; ++i)
@@ -659,7 +670,7 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             }
             List<String> strRet = new List<string>();
             string exp = "Group like '*" + groupName.Trim().Replace("'", "''") + "*'";
-            DataRow[] rows = s_scriptGroupDS.Tables[0].Select(exp);
+            DataRow[] rows = (0 == s_scriptGroupDS.Tables.Count) ? null : s_scriptGroupDS.Tables[0].Select(exp);
             if (null != rows)
             {
                 for (int i = 0; i < rows.Length; ++i)
