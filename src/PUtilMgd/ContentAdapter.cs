@@ -21,7 +21,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
       {
         thumbCallback = ThumbnailCallback;
       }
-      GC.KeepAlive(this);
     }
 
     public static string getContentRootPath()
@@ -221,14 +220,11 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             string destImageName = Path.Combine(desImgFolder, desName);
             File.Copy(fl.FullName, destImageName);
           }
-          GC.KeepAlive(this);
           return true;
         }
 
-        GC.KeepAlive(this);
         return false;
       }
-      GC.KeepAlive(this);
       return false;
     }
   }

@@ -77,7 +77,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
 				}
 			}
 
-			GC.KeepAlive (this);
 			return S_EquipmentCatalogPaths;
 		}
 
@@ -91,7 +90,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
 				}
 			}
 
-			GC.KeepAlive (this);
 			return S_CustomPartsSpecsPaths;
 		}
   }
@@ -472,7 +470,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
     {
       if (string.IsNullOrEmpty(CatalogName))
       {
-        GC.KeepAlive(this);
         return string.Empty;
       }
 
@@ -486,7 +483,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
           break;
         }
       }
-      GC.KeepAlive(this);
       return selectedPath;
     }
 
@@ -507,14 +503,12 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
       string KeyPath = PnP3dContentConfig.getPreferencesKey();
       if (string.IsNullOrEmpty(KeyPath))
       {
-        GC.KeepAlive(this);
         return false;
       }
       string value = (KeyPath.Replace(Microsoft.Win32.Registry.CurrentUser.ToString() + SlashSign, "") + SlashSign) + "AecbPartBase60";
       Microsoft.Win32.RegistryKey AecbPartBase60Key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(value);
       if (null == AecbPartBase60Key)
       {
-        GC.KeepAlive(this);
         return false;
       }
       AecbPartBase60Key.Close();
@@ -576,15 +570,12 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
           CollectSubfolders(folder, paths);
         }
       }
-
-      GC.KeepAlive(this);
     }
 
     private string getBlkContentDWGPathHelper(string PartFamiyId, string CatalogName, string version, bool bChecked)
     {
       if (string.IsNullOrEmpty(PartFamiyId))
       {
-        GC.KeepAlive(this);
         return null;
       }
       string path = null;
@@ -627,7 +618,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
       }
       if (!string.IsNullOrEmpty(path) && (!bChecked || File.Exists(path)))
         return path;
-      GC.KeepAlive(this);
       return null;
     }
 

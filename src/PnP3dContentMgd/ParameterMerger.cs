@@ -22,7 +22,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
                 xmlDocument.SelectSingleNode("ValveActuatorData/ValveActuatorHeightWidthMap"));
             this.valvDrvPar2DrvPar = ValveActuatorParameterMap.FromXmlNode(
                 xmlDocument.SelectSingleNode("ValveActuatorData/ValveActuatorParameterMap"));
-            GC.KeepAlive(this);
         }
         public static ParameterMerger GetInstance()
         {
@@ -70,7 +69,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             actuatorNum = text.Substring(length - 3);
             bodyNum = text.Substring(length - 6, 3);
             bodyPre = text.Substring(0, length - 6);
-            GC.KeepAlive(this);
         }
 
         public void RetrieveActuatorParamsForSCEditor(List<string> @params, string actuatorNum, string actuatorHeightStr, string actuatorWidthStr)
@@ -94,7 +92,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
                     }
                 }
             }
-            GC.KeepAlive(this);
         }
     }
 }

@@ -16,9 +16,7 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
         {
             get
             {
-                int num = m_Scripts.Count;
-                GC.KeepAlive(this);
-                return num;
+                return m_Scripts.Count;
             }
         }
 
@@ -28,11 +26,8 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             {
                 if (Count > i && i >= 0)
                 {
-                    PnP3dACPScript result = m_Scripts[i];
-                    GC.KeepAlive(this);
-                    return result;
+                    return m_Scripts[i];
                 }
-                GC.KeepAlive(this);
                 return null;
             }
             set
@@ -41,7 +36,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
                 {
                     m_Scripts[i] = value;
                 }
-                GC.KeepAlive(this);
             }
         }
 
@@ -80,7 +74,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             {
                 m_Scripts.Add(item);
             }
-            GC.KeepAlive(this);
         }
 
         public void Clear()
@@ -89,7 +82,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             {
                 m_Scripts.Clear();
             }
-            GC.KeepAlive(this);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -99,13 +91,11 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             {
                 for (int i = 0; i < Count; i++)
                 {
-                    string name = item.Name;
-                    if (m_Scripts[i].Name == name)
+                    if (m_Scripts[i].Name == item.Name)
                     {
                         return true;
                     }
                 }
-                GC.KeepAlive(this);
                 return false;
             }
             return false;
@@ -119,7 +109,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
                 return false;
             }
             m_Scripts.Remove(item);
-            GC.KeepAlive(this);
             return true;
         }
 
@@ -128,7 +117,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             StreamWriter streamWriter = new StreamWriter(OutFileName);
             ToXmlStreamWriter(streamWriter);
             streamWriter.Close();
-            GC.KeepAlive(this);
         }
 
         public void ToXmlStreamWriter(StreamWriter writer)
@@ -142,7 +130,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             {
                 throw ex;
             }
-            GC.KeepAlive(this);
         }
 
         public void FromXmlFile(string fileName)
@@ -159,7 +146,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             {
                 throw ex;
             }
-            GC.KeepAlive(this);
         }
 
         public void FromXmlStream(Stream xmlStream)
@@ -176,7 +162,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             {
                 throw ex;
             }
-            GC.KeepAlive(this);
         }
 
         public void FromXmlStreamReader(XmlTextReader reader)
@@ -186,7 +171,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             {
                 m_Scripts = (List<PnP3dACPScript>)xmlSerializer.Deserialize(reader);
             }
-            GC.KeepAlive(this);
         }
 
         public void ToBinaryFile(string fileName)
@@ -205,7 +189,6 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             {
                 fileStream.Close();
             }
-            GC.KeepAlive(this);
         }
     }
 }

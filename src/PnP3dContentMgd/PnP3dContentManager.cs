@@ -54,9 +54,7 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
                 return null;
             }
 
-            var rv = m_adapters[contentDomain];
-            GC.KeepAlive(this);
-            return rv;
+            return m_adapters[contentDomain];
         }
 
         //static methods
