@@ -63,13 +63,13 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
     {
       if (part == null)
         return null;
-      	object parturfamID = null;
+      	object partFamilyID = null;
 
 			string RepositoryType = part.Repository.Type;
 			if (RepositoryType.Contains ("PipePartCatalog")) {
 				if (!part.PropertyNames.Contains ("PartFamilyId"))
 					return null;
-				parturfamID = part ["PartFamilyId"];
+				partFamilyID = part ["PartFamilyId"];
 			}
 
 			RepositoryType = part.Repository.Type;
@@ -77,18 +77,18 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
 				string catalogIdParam = "CatalogId";
 				string catalogPartFamilyIdParam = "CatalogPartFamilyId";
 				if (part.PropertyNames.Contains (catalogIdParam) && part.PropertyNames.Contains (catalogPartFamilyIdParam)) {
-					parturfamID = part [catalogPartFamilyIdParam];
+					partFamilyID = part [catalogPartFamilyIdParam];
 				} else {
 					return null;
 				}
 			}
 
-      string parturfamIdStr = (null == parturfamID) ? null : parturfamID.ToString();
-      if (string.IsNullOrEmpty(parturfamIdStr))
+      string partFamilyIdStr = (null == partFamilyID) ? null : partFamilyID.ToString();
+      if (string.IsNullOrEmpty(partFamilyIdStr))
       {
         return null;
       }
-      return parturfamIdStr;
+      return partFamilyIdStr;
     }
 
     public static string getPartOriginalVersion(Part part)

@@ -55,40 +55,36 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
         public void splitValveParCon(string valveParCon, ref string bodyPre, ref string bodyNum, ref string actuatorNum, ref string endtype)
         {
             string name = valveParCon.ToLowerInvariant();
-            char[] separator = new char[2];
-            separator[0] = '_';
-            separator[1] = '\u0001';
-            string[] array = name.Split(separator);
+            char[] separator = new char[] { '_', '\u0001' };
+            string[] nameParts = name.Split(separator);
             endtype = null;
-            if (array.Length > 1)
+            if (nameParts.Length > 1)
             {
-                endtype = array[1];
+                endtype = nameParts[1];
             }
-            string text = array[0];
-            int length = text.Length;
-            actuatorNum = text.Substring(length - 3);
-            bodyNum = text.Substring(length - 6, 3);
-            bodyPre = text.Substring(0, length - 6);
+            string valveName = nameParts[0];
+            int length = valveName.Length;
+            actuatorNum = valveName.Substring(length - 3);
+            bodyNum = valveName.Substring(length - 6, 3);
+            bodyPre = valveName.Substring(0, length - 6);
         }
 
         public void RetrieveActuatorParamsForSCEditor(List<string> @params, string actuatorNum, string actuatorHeightStr, string actuatorWidthStr)
         {
             ValveActuatorNum valveActuatorNum = this.valvActuatorHeigtWidthMap[actuatorNum];
-            string text = valveActuatorNum["H"][0];
-            string text2 = valveActuatorNum["W"][0];
+            string heightParam = valveActuatorNum["H"][0];
+            string widthParam = valveActuatorNum["W"][0];
             for (int i = 0; i < @params.Count; i++)
             {
-                if (@params[i] == text)
+                if (@params[i] == heightParam)
                 {
-                    string str = actuatorHeightStr;
-                    @params[i] = @params[i] + " (" + str + ")";
+                    @params[i] = @params[i] + " (" + actuatorHeightStr + ")";
                 }
                 else
                 {
-                    if (@params[i] == text2)
+                    if (@params[i] == widthParam)
                     {
-                        string str2 = actuatorWidthStr;
-                        @params[i] = @params[i] + " (" + str2 + ")";
+                        @params[i] = @params[i] + " (" + actuatorWidthStr + ")";
                     }
                 }
             }

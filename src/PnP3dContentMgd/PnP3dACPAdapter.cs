@@ -905,9 +905,9 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             {
                 return null;
             }
-            string strRet = part.PartType;
+            string strImgName = part.PartType;
             string partFamilyID = getCatalogPartFamilyID(part);
-            string strExpEndCondition = null;
+            string strImgFolderPath = null;
             string strPath;
 
             string strOrg = getPartOriginalVersion(part);
@@ -916,14 +916,14 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             {
                 string catalogPath = PnP3dContentConfig.GetInstance().getCatalogCPackFolderByName(strCatalog, strOrg);
                 string imgPath = getImgRelPathByType(imgType);
-                strExpEndCondition = System.IO.Path.Combine(catalogPath, imgPath);
-                if (false == Directory.Exists(strExpEndCondition))
+                strImgFolderPath = System.IO.Path.Combine(catalogPath, imgPath);
+                if (false == Directory.Exists(strImgFolderPath))
                 {
                     return null;
                 }
                 else
                 {
-                    strRet = part.PartType;
+                    strImgName = part.PartType;
                 }
                 string strValveBodyFamilyID = null;
                 if (part.PropertyNames.Contains(part.Repository.ConvertAttributeNameIds(AttributeNameIds.VALVEBODYFAMILYID)))
@@ -941,22 +941,22 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
                 {
                     // For example, Base_020112_200.png
                     string strSuffix = getImgNameSuffix(imgType);
-                    strRet += "_" + partFamilyID  +strSuffix;
+                    strImgName += "_" + partFamilyID  +strSuffix;
                 }
                 else if (string.IsNullOrEmpty(strActFamilyID))
                 {
                     // For example, Valve_2Way_020112_ValveBodyFamily_200.png
                     string strSuffix = getImgNameSuffix(imgType);
-                    strRet += "_" + strValveBodyFamilyID + strSuffix;
+                    strImgName += "_" + strValveBodyFamilyID + strSuffix;
                 }
                 else
                 {
                     // For example, Valve_2Way_020112_ValveBodyFamily_ActuatorFamily_200.png
                     string strSuffix = getImgNameSuffix(imgType);
-                    strRet += "_" + strValveBodyFamilyID + "_" + strActFamilyID + strSuffix;
+                    strImgName += "_" + strValveBodyFamilyID + "_" + strActFamilyID + strSuffix;
                 }
 
-                strPath = System.IO.Path.Combine(strExpEndCondition, strRet);
+                strPath = System.IO.Path.Combine(strImgFolderPath, strImgName);
                 if (false == File.Exists(strPath))
                 {
                     /* try to start the search for other images from the original location
@@ -967,11 +967,11 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
                     foreach (string strValidPath in strParentCatPaths)
                     {
                         string strImgExploredPath = System.IO.Path.Combine(strValidPath, imgPath);
-                        if(0 == string.Compare(strExpEndCondition, strImgExploredPath, StringComparison.OrdinalIgnoreCase))
+                        if(0 == string.Compare(strImgFolderPath, strImgExploredPath, StringComparison.OrdinalIgnoreCase))
                         {
                             continue;
                         }
-                        string strImgFilnalPath = System.IO.Path.Combine(strImgExploredPath, strRet);
+                        string strImgFilnalPath = System.IO.Path.Combine(strImgExploredPath, strImgName);
                         if (File.Exists(strImgFilnalPath))
                         {
                             bImageFound = true;

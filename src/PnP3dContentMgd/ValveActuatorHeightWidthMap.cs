@@ -31,18 +31,18 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
 
         public static ValveActuatorHeightWidthMap FromXmlNode(XmlNode node)
         {
-            ValveActuatorHeightWidthMap valveActuatorParameterMap = null;
+            ValveActuatorHeightWidthMap valveActuatorHeightWidthMap = null;
             XmlNodeList xmlNodeList = node.SelectNodes("ValveActuatorNum");
             if (xmlNodeList != null && xmlNodeList.Count > 0)
             {
-                valveActuatorParameterMap = new ValveActuatorHeightWidthMap();
-                foreach (XmlNode node2 in xmlNodeList)
+                valveActuatorHeightWidthMap = new ValveActuatorHeightWidthMap();
+                foreach (XmlNode actuatorNumNode in xmlNodeList)
                 {
-                    string key = node2.Attributes["num"].Value;
-                    valveActuatorParameterMap[key] = ValveActuatorNum.FromXmlNode(node2);
+                    string key = actuatorNumNode.Attributes["num"].Value;
+                    valveActuatorHeightWidthMap[key] = ValveActuatorNum.FromXmlNode(actuatorNumNode);
                 }
             }
-            return valveActuatorParameterMap;
+            return valveActuatorHeightWidthMap;
         }
     }
 }

@@ -14,10 +14,10 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             if (xmlNodeList != null && xmlNodeList.Count > 0)
             {
                 valveActuatorNum = new ValveActuatorNum();
-                foreach (XmlNode node2 in xmlNodeList)
+                foreach (XmlNode stellaParamNode in xmlNodeList)
                 {
-                    string key = node2.Attributes["sparam"].Value;
-                    valveActuatorNum[key] = ValveActuatorStellaParam.FromXmlNode(node2);
+                    string key = stellaParamNode.Attributes["sparam"].Value;
+                    valveActuatorNum[key] = ValveActuatorStellaParam.FromXmlNode(stellaParamNode);
                 }
             }
             return valveActuatorNum;

@@ -35,10 +35,10 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
 			if (xmlNodeList != null && xmlNodeList.Count > 0)
 			{
 				valveActuatorParameterMap = new ValveActuatorParameterMap();
-				foreach (XmlNode node2 in xmlNodeList)
+				foreach (XmlNode bodyVariantNode in xmlNodeList)
 				{
-					string key = node2.Attributes["var"].Value;
-					valveActuatorParameterMap[key] = ValveBodyVariant.FromXmlNode(node2);
+					string key = bodyVariantNode.Attributes["var"].Value;
+					valveActuatorParameterMap[key] = ValveBodyVariant.FromXmlNode(bodyVariantNode);
 				}
 			}
 			return valveActuatorParameterMap;

@@ -16,9 +16,7 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
                 valveActuatorStellaParam = new ValveActuatorStellaParam();
                 foreach (XmlNode xmlNode in xmlNodeList)
                 {
-                    XmlAttributeCollection attributes = xmlNode.Attributes;
-                    var key = "aparam";
-                    valveActuatorStellaParam.Add(attributes[key].Value);
+                    valveActuatorStellaParam.Add(xmlNode.Attributes["aparam"].Value);
                 }
             }
             return valveActuatorStellaParam;

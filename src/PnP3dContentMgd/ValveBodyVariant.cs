@@ -14,10 +14,10 @@ namespace Autodesk.ZenlaTro.PnP3dContentMgd
             if (xmlNodeList != null && xmlNodeList.Count > 0)
             {
                 valveBodyVariant = new ValveBodyVariant();
-                foreach (XmlNode node2 in xmlNodeList)
+                foreach (XmlNode variantNumNode in xmlNodeList)
                 {
-                    string key = node2.Attributes["num"].Value;
-                    valveBodyVariant[key] = ValveBodyVariantParams.FromXmlNode(node2);
+                    string key = variantNumNode.Attributes["num"].Value;
+                    valveBodyVariant[key] = ValveBodyVariantParams.FromXmlNode(variantNumNode);
                 }
             }
             return valveBodyVariant;
